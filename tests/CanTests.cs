@@ -76,7 +76,7 @@ namespace RTC_CAN_Lib.Tests
         [Fact]
         public void StatusErrorsAndBuffersAreReached()
         {
-            var status = new CAN_PORT_STATUS { ulBusStatus = (uint)CAN_STATUS_BUSSTATUS.BUS_ACTIVE, ulRXBCount = 3 };
+            var status = new CAN_PORT_STATUS { ulBusStatus = (uint)CAN_STATUS_BUSSTATUS.BUS_ACTIVE };
             var error = new CAN_ERROR { ulInterruptRegister = (uint)CAN_ERROR_INTERRUPTREGISTER.DETECT_BUS_ERROR };
             uint errorCount = 1;
 
