@@ -7,7 +7,7 @@ namespace RTC_CAN_Lib
     /// Layout is sequential with Pack=1, so the runtime reads these four uints as 16 contiguous
     /// bytes with no padding; field order must not change.
     /// </summary>
-    [NativeAttribute()]
+    [Native]
     [StructLayout(LayoutKind.Sequential, Pack=1)]
     public struct CAN_ERROR
     {
@@ -80,7 +80,7 @@ namespace RTC_CAN_Lib
     /// Packed, sequential layout shared with the runtime: 12 bytes of uints, eight data bytes, then
     /// ulTime. Reordering or resizing fields breaks every Send and Receive.
     /// </summary>
-    [NativeAttribute()]
+    [Native]
     [StructLayout(LayoutKind.Sequential, Pack=1)]
     public struct CAN_MESSAGE
     {
@@ -119,7 +119,7 @@ namespace RTC_CAN_Lib
     /// <summary>
     /// Seven packed uints passed by ref; field order must match what the runtime expects.
     /// </summary>
-    [NativeAttribute()]
+    [Native]
     [StructLayout(LayoutKind.Sequential, Pack=1)]
     public struct CAN_PORT_CONFIG
     {
@@ -132,7 +132,7 @@ namespace RTC_CAN_Lib
         public uint ulBaudRate;
     }
 
-    [NativeAttribute()]
+    [Native]
     [StructLayout(LayoutKind.Sequential, Pack=1)]
     public struct CAN_PORT_STATUS
     {
@@ -164,7 +164,7 @@ namespace RTC_CAN_Lib
     /// Every body here only returns 0; the runtime carries out the call natively, so these bodies
     /// never hold logic.
     /// </summary>
-    [NativeAttribute()]
+    [Native]
     public static class CAN
     {
         public static uint Open(uint ChannelNo)
